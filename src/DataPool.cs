@@ -690,6 +690,9 @@ namespace FenshiLine
         }
         private void RequestDataFromServerTest()
         {
+            dataThread = new Thread(SenderThreadProc);
+            dataThread.IsBackground = true;
+            dataThread.Start();
         }
 
 

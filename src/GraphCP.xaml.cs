@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using BrarozaCommon;
+using KiiikCommon;
 using plc;
 
 namespace FenshiLine
@@ -207,8 +207,8 @@ namespace FenshiLine
                                 fenshidata.Sort(FenshiData.CompareByThisMinuteTotal);
                                 sortByPosition.Sort(FenshiData.CompareByPosition);
 
-                                minP = (int)Math.Ceiling(sortByPosition[0].PostionCnt);
-                                maxP = (int)Math.Ceiling(sortByPosition[sortByPosition.Count - 1].PostionCnt);
+                                minP = (int)Math.Ceiling((double)sortByPosition[0].PostionCnt);
+                                maxP = (int)Math.Ceiling((double)sortByPosition[sortByPosition.Count - 1].PostionCnt);
                                 minV = 0;
                                 maxV = (int)Math.Ceiling(fenshidata[fenshidata.Count - 1].ThisMinuteTotal);
 
