@@ -108,6 +108,15 @@ namespace FenshiLine
             get { return codeInfo; }
             set { codeInfo = value; }
         }	
+
+        /// <summary>
+        /// 挂载的指针
+        /// </summary>
+        public FenshiWnd ReqFenShiWnd
+        {
+            get { return reqFenShiWnd; }
+            set { reqFenShiWnd = value; }
+        }
 		
         public OneDayFenshiData(int aDate)
         {
@@ -510,7 +519,7 @@ namespace FenshiLine
 
                                     if (!ReferenceEquals(t, lastTradingPhaseData.TradingPhase) && tempIndex != -1)
                                     {
-                                        DateTime endTime = new DateTime(fenshiData.Time.Year, fenshiData.Time.Month, 1, lastTradingPhaseData.TradingPhase.endTime.Hour, lastTradingPhaseData.TradingPhase.endTime.minute, 0);
+                                        DateTime endTime = new DateTime(fenshiData.Time.Year, fenshiData.Time.Month, fenshiData.Time.Day, lastTradingPhaseData.TradingPhase.endTime.Hour, lastTradingPhaseData.TradingPhase.endTime.minute, 0);
 
                                         int temp = endTime.Subtract(lastTime).Minutes;
                                         if (temp > 0)
@@ -547,7 +556,7 @@ namespace FenshiLine
                                             {
                                                 FenshiData newFenshiData = new FenshiData();
                                                 count = lastTradingPhaseData.FenshiDataCollection.Count;
-                                                newFenshiData.Time = lastTime;
+                                                newFenshiData.Time = lastTime.AddMinutes(index);
 
                                                 newFenshiData.Max = lastTradingPhaseData.FenshiDataCollection[count - 1].Max;
                                                 newFenshiData.Min = lastTradingPhaseData.FenshiDataCollection[count - 1].Min;
@@ -864,6 +873,13 @@ namespace FenshiLine
             if (findInfo == null)
             {
                 findInfo = new OneDayFenshiData(date);
+                findInfo.CodeInfo = fenshiWnd.lastCodeInfo;
+                findInfo.ReqFenShiWnd = fenshiWnd;
+                lock (lockObject)
+                {
+                    dataCollectionList.Add(findInfo);
+                    dataCollectionList.Sort(OneDayFenshiData.CompareByDate);
+                }
             }
 
             findInfo.OnGotMinuteData(fenshiDataList);

@@ -221,7 +221,7 @@ namespace FenshiLine
                                 middleV = (int)(maxV + minV) / 2;
 
                                 double rate2;
-                                if (maxP == 0)
+                                if (maxP == minP)
                                     rate2 = 0;
                                 else
                                     rate2 = (realCandleGrid.ActualHeight - 1) / (maxP - minP);
@@ -888,10 +888,18 @@ namespace FenshiLine
                                 SolidColorBrush brush = new SolidColorBrush(green);
                                 Zuixinjia.Foreground = brush;
                             }
+                            else
+                            {
+                                Zuixinjia.ClearValue(TextBlock.ForegroundProperty);
+                            }
                             if (tempData[index].Avg < prevTotalPrice)
                             {
                                 SolidColorBrush brush2 = new SolidColorBrush(green);
                                 Junjia.Foreground = brush2;
+                            }
+                            else
+                            {
+                                Junjia.ClearValue(TextBlock.ForegroundProperty);
                             }
                         }
                         else
