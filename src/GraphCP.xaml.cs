@@ -47,12 +47,12 @@ namespace FenshiLine
         double middle = double.NaN;
 
         Color green = Color.FromRgb(0, 206, 0);   //跌 绿
-        Color gray;        // 水平轴
-        Color br1;      // 个股叠加信息S
-        Color br2;      // 个股叠加信息net
-        Color yellow; // 上涨成交量
-        Color blue;   // 下跌成交量
-        Color red;
+        Color borderColor;        // 水平轴
+        Color priceColor;      // 价格线
+        Color avgColor;      // 均价线
+        Color riseVolumeColor; // 上涨成交量
+        Color fallVolumeColor;   // 下跌成交量
+        Color positionColor;  // 持仓量线
 
         public double lastPriceGap = double.NaN;
         public static double gapWidth;
@@ -103,23 +103,12 @@ namespace FenshiLine
         {
             try
             {
-                object s = Application.Current.FindResource("fenshiPriceColor");
-                br1 = (Color)ColorConverter.ConvertFromString(s.ToString());
-                
-                object s1 = Application.Current.FindResource("fenshiAvgColor");
-                br2 = (Color)ColorConverter.ConvertFromString(s1.ToString());
-                
-                object s2 = Application.Current.FindResource("fenshiGraphBorderBrush");
-                gray = (Color)ColorConverter.ConvertFromString(s2.ToString());
-                
-                object s3 = Application.Current.FindResource("FenshiVolumeBrush");
-                yellow = (Color)ColorConverter.ConvertFromString(s3.ToString());
-                
-                object s4 = Application.Current.FindResource("FenshiVolumeBrush1");
-                blue = (Color)ColorConverter.ConvertFromString(s4.ToString());
-                
-                object s5 = Application.Current.FindResource("FenshiPositionBrush");
-                red = (Color)ColorConverter.ConvertFromString(s5.ToString());
+                priceColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("fenshiPriceColor").ToString());
+                avgColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("fenshiAvgColor").ToString());
+                borderColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("fenshiGraphBorderBrush").ToString());
+                riseVolumeColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("FenshiVolumeBrush").ToString());
+                fallVolumeColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("FenshiVolumeBrush1").ToString());
+                positionColor = (Color)ColorConverter.ConvertFromString(Application.Current.FindResource("FenshiPositionBrush").ToString());
             }
             catch (Exception ex)
             {
@@ -170,8 +159,8 @@ namespace FenshiLine
                         try
                         {
                             writeableBitmap.Clear();
-                            writeableBitmap.DrawRectangle(0, 0, (int)realCandleGrid.ActualWidth, (int)realCandleGrid.ActualHeight, gray);
-                            writeableBitmap.DrawLine(0, (int)(realCandleGrid.ActualHeight / 2), (int)realCandleGrid.ActualWidth, (int)(realCandleGrid.ActualHeight / 2), gray);
+                            writeableBitmap.DrawRectangle(0, 0, (int)realCandleGrid.ActualWidth, (int)realCandleGrid.ActualHeight, borderColor);
+                            writeableBitmap.DrawLine(0, (int)(realCandleGrid.ActualHeight / 2), (int)realCandleGrid.ActualWidth, (int)(realCandleGrid.ActualHeight / 2), borderColor);
                             for (int i = 0; i < CurrentCodeInfo.TradingTime.tradingPhaseList.Count; i++)
                             {
                                 TradingPhase phase = CurrentCodeInfo.TradingTime.tradingPhaseList[i];
@@ -181,16 +170,16 @@ namespace FenshiLine
                                     int lstStopIndex = GetIndexByMinute(CurrentCodeInfo.TradingTime.tradingPhaseList[i - 1].endTime.Time, Param.ShowAuction);
                                     if (index - lstStopIndex != 1)
                                     {
-                                        writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, gray);
+                                        writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, borderColor);
                                     }
                                     index = GetIndexByMinute(phase.endTime.Time, Param.ShowAuction);
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, borderColor);
                                 }
                                 else
                                 {
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, borderColor);
                                     index = GetIndexByMinute(phase.endTime.Time, Param.ShowAuction);
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)realCandleGrid.ActualHeight, borderColor);
                                 }
                             }
                             List<FenshiData> fenshidata = new List<FenshiData>();        //成交量
@@ -247,18 +236,18 @@ namespace FenshiLine
                                     {
                                         if (showVolumeData[i].Close > showVolumeData[i - 1].Close)
                                         {
-                                            writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, yellow);
+                                            writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, riseVolumeColor);
                                         }
                                         else
                                         {
-                                            writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, blue);
+                                            writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, fallVolumeColor);
                                         }
-                                        writeableBitmap.DrawLineDDA((int)lastPoint.X, (int)lastPoint.Y, (int)currPoint.X, (int)currPoint.Y, red);
+                                        writeableBitmap.DrawLineDDA((int)lastPoint.X, (int)lastPoint.Y, (int)currPoint.X, (int)currPoint.Y, positionColor);
                                     }
                                     else
                                     {
-                                        writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, yellow);
-                                        writeableBitmap.DrawEllipseCentered((int)currPoint.X, (int)currPoint.Y, 1, 1, red);
+                                        writeableBitmap.FillRectangle((int)X, (int)topHeight, (int)right, (int)bottomHeight, riseVolumeColor);
+                                        writeableBitmap.DrawEllipseCentered((int)currPoint.X, (int)currPoint.Y, 1, 1, positionColor);
                                     }
 
                                     lastPoint = currPoint;
@@ -321,7 +310,7 @@ namespace FenshiLine
                             writeableBitmap.Clear();
                             double centerY = ((double)(realCandleGrid.ActualHeight - 1)) / 2;
                             //画出中间线
-                            writeableBitmap.FillRectangle(0, (int)(centerY - 1.5), (int)realCandleGrid.ActualWidth, (int)(centerY + 1.5), gray);
+                            writeableBitmap.FillRectangle(0, (int)(centerY - 1.5), (int)realCandleGrid.ActualWidth, (int)(centerY + 1.5), borderColor);
                             double oneLine = realCandleGrid.ActualHeight / 6;
                             double twoLine = realCandleGrid.ActualHeight / 6 * 2;
                             double threeLine = realCandleGrid.ActualHeight / 6 * 4;
@@ -339,10 +328,10 @@ namespace FenshiLine
 
                             if (realCandleGrid.ActualHeight > 280)
                             {
-                                writeableBitmap.DrawLine(0, (int)oneLine, (int)realCandleGrid.ActualWidth, (int)oneLine, gray);
-                                writeableBitmap.DrawLine(0, (int)twoLine, (int)realCandleGrid.ActualWidth, (int)twoLine, gray);
-                                writeableBitmap.DrawLine(0, (int)threeLine, (int)realCandleGrid.ActualWidth, (int)threeLine, gray);
-                                writeableBitmap.DrawLine(0, (int)fourLine, (int)realCandleGrid.ActualWidth, (int)fourLine, gray);
+                                writeableBitmap.DrawLine(0, (int)oneLine, (int)realCandleGrid.ActualWidth, (int)oneLine, borderColor);
+                                writeableBitmap.DrawLine(0, (int)twoLine, (int)realCandleGrid.ActualWidth, (int)twoLine, borderColor);
+                                writeableBitmap.DrawLine(0, (int)threeLine, (int)realCandleGrid.ActualWidth, (int)threeLine, borderColor);
+                                writeableBitmap.DrawLine(0, (int)fourLine, (int)realCandleGrid.ActualWidth, (int)fourLine, borderColor);
                             }
                             for (int i = 0; i < CurrentCodeInfo.TradingTime.tradingPhaseList.Count; i++)
                             {
@@ -353,16 +342,16 @@ namespace FenshiLine
                                     int lstStopIndex = GetIndexByMinute(CurrentCodeInfo.TradingTime.tradingPhaseList[i - 1].endTime.Time, Param.ShowAuction);
                                     if (index - lstStopIndex != 1)
                                     {
-                                        writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), gray);
+                                        writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), borderColor);
                                     }
                                     index = GetIndexByMinute(phase.endTime.Time, Param.ShowAuction);
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), borderColor);
                                 }
                                 else
                                 {
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), borderColor);
                                     index = GetIndexByMinute(phase.endTime.Time, Param.ShowAuction);
-                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), gray);
+                                    writeableBitmap.DrawRectangle((int)(index * gapWidth), 0, (int)(index * gapWidth), (int)(realCandleGrid.ActualHeight - 1), borderColor);
                                 }
                             }
                             List<FenshiData> fenshidata = new List<FenshiData>();
@@ -422,13 +411,13 @@ namespace FenshiLine
                                     currPoint.Y = centerY - (showprice[i].Close - prevPrice) * rate;
                                     if (i != 0)
                                     {
-                                        writeableBitmap.DrawLineDDA((int)(lastPoint.X), (int)(lastPoint.Y), (int)(currPoint.X), (int)(currPoint.Y), br1);
+                                        writeableBitmap.DrawLineDDA((int)(lastPoint.X), (int)(lastPoint.Y), (int)(currPoint.X), (int)(currPoint.Y), priceColor);
                                     }
                                     else
                                     {
                                         if (showprice.Count == 1)
                                         {
-                                            writeableBitmap.DrawEllipseCentered((int)(currPoint.X), (int)(currPoint.Y), 1, 1, br1);
+                                            writeableBitmap.DrawEllipseCentered((int)(currPoint.X), (int)(currPoint.Y), 1, 1, priceColor);
                                         }
                                     }
                                     lastPoint = currPoint;
