@@ -308,7 +308,7 @@ namespace FenshiLine
                         try
                         {
                             writeableBitmap.Clear();
-                            double centerY = ((double)(realCandleGrid.ActualHeight - 1)) / 2;
+                            double centerY = (realCandleGrid.ActualHeight - 1) / 2;
                             //画出中间线
                             writeableBitmap.FillRectangle(0, (int)(centerY - 1.5), (int)realCandleGrid.ActualWidth, (int)(centerY + 1.5), borderColor);
                             double oneLine = realCandleGrid.ActualHeight / 6;
@@ -377,7 +377,7 @@ namespace FenshiLine
                                     minvalue = -minvalue;
                                 }
                                 double gap = maxvalue > minvalue ? maxvalue : minvalue;
-                                if (lastPriceGap != double.NaN && gap < lastPriceGap)
+                                if (!double.IsNaN(lastPriceGap) && gap < lastPriceGap)
                                 {
                                     gap = lastPriceGap;
                                 }
@@ -445,7 +445,6 @@ namespace FenshiLine
                 int count;
                 if (temp.IndexOf('.') < 0)
                 {
-                    count = 0;
                     return "0";
                 }
                 else
@@ -838,7 +837,7 @@ namespace FenshiLine
                     {
                         if (!phase.isPreMarket)
                         {
-                            bool time = false;
+                            bool timeFound = false;
                             if (currenttime != null)//橙色线不是当前时间点
                             {
                                 string[] aTime = currenttime.Split(':');
@@ -849,11 +848,11 @@ namespace FenshiLine
                                     if (myDT.Subtract(DT).TotalMinutes == 0)
                                     {
                                         index = j;
-                                        time = true;
+                                        timeFound = true;
                                     }
                                 }
                             }
-                            if (!time)//时间为空
+                            if (!timeFound)//时间为空
                             {
                                 Zuixinjia.Text = "——";
                                 Junjia.Text = "——";
