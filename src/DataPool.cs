@@ -78,7 +78,7 @@ namespace FenshiLine
         /// <summary>
         /// 保存的行情数据
         /// </summary>
-        List<RealData> reserverdRealdata = new List<RealData>();
+        List<RealData> reservedRealData = new List<RealData>();
 
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace FenshiLine
             {
                 try
                 {
-                    reserverdRealdata.Add(realData);
+                    reservedRealData.Add(realData);
 
                     FenshiData lastFenShiData = null;
                     if (tradingPhaseDataCollection != null && tradingPhaseDataCollection.Count != 0)
@@ -275,7 +275,7 @@ namespace FenshiLine
                     if (minuteRequested)
                     {
                         //更新最后一行的分时
-                        foreach (RealData realDataItem in reserverdRealdata)
+                        foreach (RealData realDataItem in reservedRealData)
                         {
                             bool needaddNewData = false;
                             DateTime dateTime = Util.ParseDateTime(realDataItem.time);
@@ -283,11 +283,11 @@ namespace FenshiLine
                             int lastHand = realDataItem.hand;
                             ulong lastTotal = realDataItem.volumn;
                             ulong lastPosition = realDataItem.position;
-                            double averagePrice = 0;
+                            double totalMoney = 0;
 
                             if (lastFenShiData != null)
                             {
-                                averagePrice = lastFenShiData.Avg * lastFenShiData.Total;
+                                totalMoney = lastFenShiData.Avg * lastFenShiData.Total;
                             }
                             if (lastFenShiData != null)
                             {
@@ -311,9 +311,9 @@ namespace FenshiLine
                             lastFenShiData.Total = (long)lastTotal;
                             lastFenShiData.ThisMinuteTotal += lastHand;
                             lastFenShiData.PostionCnt = (long)lastPosition;
-                            averagePrice += lastPrice * lastHand;
-                            lastFenShiData.Avg = averagePrice / lastTotal;
-                            lastFenShiData.TotalMoney = averagePrice;
+                            totalMoney += lastPrice * lastHand;
+                            lastFenShiData.Avg = totalMoney / lastTotal;
+                            lastFenShiData.TotalMoney = totalMoney;
                             realDataAdded = true;
 
                             if (needaddNewData)
@@ -349,7 +349,7 @@ namespace FenshiLine
         /// <param name="lastTime"></param>
         /// <param name="endTime"></param>
         /// <param name="positioncnt"></param>
-        private void UpdataData(TradingPhaseFenshiDataCollection lastTradingPhaseData, FenshiData fenshiData, int count, DateTime lastTime, DateTime endTime, long positioncnt)
+        private void FillMissingMinutes(TradingPhaseFenshiDataCollection lastTradingPhaseData, FenshiData fenshiData, int count, DateTime lastTime, DateTime endTime, long positioncnt)
         {
             int temp = 0;
 
@@ -422,7 +422,7 @@ namespace FenshiLine
                 {
                     int count = lastTradingPhaseData.FenshiDataCollection.Count;
                     DateTime lastTime = lastTradingPhaseData.FenshiDataCollection[count - 1].Time;
-                    UpdataData(lastTradingPhaseData, fenshiData, count, lastTime, fenshiData.Time, fenshiData.PostionCnt);
+                    FillMissingMinutes(lastTradingPhaseData, fenshiData, count, lastTime, fenshiData.Time, fenshiData.PostionCnt);
                     lastTradingPhaseData.Add(fenshiData);
                     isNewData = false;
                 }
@@ -458,7 +458,7 @@ namespace FenshiLine
                                             et = new DateTime(fenshiData.Time.Year, fenshiData.Time.Month, 1, j.endTime.Hour, j.endTime.minute, 0);
                                         }
 
-                                        UpdataData(tempinfo, fenshiData, count, dt, et, fenshiData.PostionCnt);
+                                        FillMissingMinutes(tempinfo, fenshiData, count, dt, et, fenshiData.PostionCnt);
                                         count = tempinfo.FenshiDataCollection.Count;
 
                                         lastTradingPhaseData = tempinfo;
@@ -478,7 +478,7 @@ namespace FenshiLine
                                         {
                                             int count = 0;
                                             DateTime dt = new DateTime(fenshiData.Time.Year, fenshiData.Time.Month, 1, t.startTime.Hour, t.startTime.minute, 0);
-                                            UpdataData(tempinfo, fenshiData, count, dt, fenshiData.Time.AddMinutes(-1), fenshiData.PostionCnt);
+                                            FillMissingMinutes(tempinfo, fenshiData, count, dt, fenshiData.Time.AddMinutes(-1), fenshiData.PostionCnt);
 
                                             lastTradingPhaseData = tempinfo;
                                         }
@@ -524,7 +524,7 @@ namespace FenshiLine
                                         int temp = endTime.Subtract(lastTime).Minutes;
                                         if (temp > 0)
                                         {
-                                            UpdataData(lastTradingPhaseData, fenshiData, count, lastTime, endTime, fenshiData.PostionCnt);
+                                            FillMissingMinutes(lastTradingPhaseData, fenshiData, count, lastTime, endTime, fenshiData.PostionCnt);
 
                                             FenshiData newFenshiData = new FenshiData();
                                             newFenshiData.Time = endTime;
@@ -582,7 +582,7 @@ namespace FenshiLine
                                         if (temp > 1)
                                         {
                                             //如果相隔时间太久
-                                            UpdataData(lastTradingPhaseData, fenshiData, count, lastTime, fenshiData.Time, fenshiData.PostionCnt);
+                                            FillMissingMinutes(lastTradingPhaseData, fenshiData, count, lastTime, fenshiData.Time, fenshiData.PostionCnt);
                                         }
 
                                         lastTradingPhaseData.Add(fenshiData);
@@ -630,7 +630,7 @@ namespace FenshiLine
 
                 FenshiData lastFenshiData = null;
                 uint totalSum = 0;
-                double averagePrice = 0;
+                double totalMoney = 0;
                 int total = count / 4;
                 List<FenshiData> fenshiDataList = new List<FenshiData>();
 
@@ -638,12 +638,12 @@ namespace FenshiLine
 
                 for (int i = 0; i < total; i++)
                 {
-                    int dt = (int)BitConverter.ToInt32(data, 32 * i);
+                    int dt = BitConverter.ToInt32(data, 32 * i);
                     uint time = (uint)BitConverter.ToInt32(data, 32 * i + 4);
                     uint volume = (uint)BitConverter.ToInt32(data, 32 * i + 8);
-                    double price = (double)BitConverter.ToInt32(data, 32 * i + 12) / 10.0; ;
+                    double price = BitConverter.ToInt32(data, 32 * i + 12) / 10.0;
                     uint lastVol = (uint)BitConverter.ToInt32(data, 32 * i + 16);
-                    uint vol = (uint)BitConverter.ToInt32(data, 32 * i + 24);
+                    uint positionCnt = (uint)BitConverter.ToInt32(data, 32 * i + 24);
 
                     if ((time > 70000000 && time < 80000000) || (time > 190000000 && time < 200000000))//如果时间是7:00-8:00，因为服务器没有考虑跨天的情况，所以需要特殊处理
                     {
@@ -652,7 +652,7 @@ namespace FenshiLine
                     }
 
 
-                    averagePrice += price * lastVol;
+                    totalMoney += price * lastVol;
 
 
 
@@ -678,14 +678,14 @@ namespace FenshiLine
                     lastFenshiData.Total = volume;
                     totalSum += lastVol;
                     lastFenshiData.ThisMinuteTotal = totalSum;
-                    lastFenshiData.PostionCnt = vol;
+                    lastFenshiData.PostionCnt = positionCnt;
                     if (volume == 0)
                     {
                         lastFenshiData.Avg = lastFenshiData.Close;
                     }
                     else
                     {
-                        lastFenshiData.Avg = averagePrice / volume;
+                        lastFenshiData.Avg = totalMoney / volume;
                     }
                 }
                 packet.fenshiDataList = fenshiDataList;
